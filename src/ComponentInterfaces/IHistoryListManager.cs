@@ -1,0 +1,10 @@
+namespace CALRIRIX.GeneralFunctionLibrary.ComponentInterfaces
+{
+	public interface IHistoryListManager
+	{
+		/// <summary>
+		/// Lists are looked up by a string key chosen by the caller.
+		/// </summary>
+		HistoryList GetHistoryList(string key);
+	}
+}
