@@ -11,7 +11,8 @@ namespace CALRIRIX.GeneralFunctionLibrary.ConfigDatabase
 {
     /// <summary>
     /// Per-user settings store backed by SQLite, with an in-memory cache in front of option reads.
-    /// The cache key is the namespace concatenated directly with the option name.
+    /// The cache key joins the namespace and the option name with a '|', which a namespace (an
+    /// unquoted table name) cannot hold.
     /// </summary>
     public class ConfigDatabase
     {
@@ -28,6 +29,11 @@ namespace CALRIRIX.GeneralFunctionLibrary.ConfigDatabase
         /// singleton is used from several threads.
         /// </summary>
         private Dictionary<string, string> _cache = new Dictionary<string, string>();
+
+        private static string CacheKey(string nameSpace, string optionName)
+        {
+            return nameSpace + "|" + optionName;
+        }
 
         #endregion
 
@@ -157,10 +163,8 @@ namespace CALRIRIX.GeneralFunctionLibrary.ConfigDatabase
                         //if successful then update the cached value
                         lock (_cache)
                         {
-                            // The cache is updated before Complete, and the caller's value is
-                            // cached even when the insert returned false. A later get then returns
-                            // this value without reading the database.
-                            _cache[nameSpace + optionName] = optionValue;
+                            if (success)
+                                _cache[CacheKey(nameSpace, optionName)] = optionValue;
                         }
                         transaction.Complete();
                     }
@@ -175,8 +179,8 @@ namespace CALRIRIX.GeneralFunctionLibrary.ConfigDatabase
         }
 
         /// <summary>
-        /// Keys are plain concatenations, so namespace "ab" with option "c" and namespace "a" with
-        /// option "bc" share one cache entry.
+        /// Reads through the cache. A miss reads the database and caches what it found, null
+        /// included.
         /// </summary>
         public string ConfigDBGetOption(string nameSpace, string optionName)
         {
@@ -185,9 +189,9 @@ namespace CALRIRIX.GeneralFunctionLibrary.ConfigDatabase
             {
                 // A cached null counts as a hit, so a missing option is looked up in the database
                 // only once until it is set or the cache is cleared.
-                if (_cache.ContainsKey(nameSpace + optionName))
+                if (_cache.ContainsKey(CacheKey(nameSpace, optionName)))
                 {
-                    return _cache[nameSpace + optionName];
+                    return _cache[CacheKey(nameSpace, optionName)];
                 }
             }
 
@@ -212,7 +216,7 @@ namespace CALRIRIX.GeneralFunctionLibrary.ConfigDatabase
                     //even if its null add to cache, as soon as it is set it will be updated - this way we can prevent pinging when a value is null
                     lock (_cache)
                     {
-                        _cache[nameSpace + optionName] = optionValue;
+                        _cache[CacheKey(nameSpace, optionName)] = optionValue;
                     }
 
                     return optionValue;
@@ -272,6 +276,33 @@ namespace CALRIRIX.GeneralFunctionLibrary.ConfigDatabase
                     {
                         Logger.Logger.LogDebug("Config DB Exception", exc);
                     }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Names of the options kept in the namespace; an empty list when it has none or the read
+        /// fails. Not cached.
+        /// </summary>
+        public List<string> ConfigDBGetAllOptions(string nameSpace)
+        {
+            using (TransactionScope transaction = new TransactionScope())
+            {
+                List<string> optionNames = new List<string>();
+
+                using (SQLiteConnection conn = GetConnection())
+                {
+                    try
+                    {
+                        optionNames = ConfigDatabaseHelperMethods.GetAllOptionsFromDB(conn, nameSpace);
+                        transaction.Complete();
+                    }
+                    catch (Exception exc)
+                    {
+                        Logger.Logger.LogDebug("Config DB Exception", exc);
+                    }
+
+                    return optionNames;
                 }
             }
         }

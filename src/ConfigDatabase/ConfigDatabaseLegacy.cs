@@ -232,6 +232,33 @@ namespace CALRIRIX.GeneralFunctionLibrary.ConfigDatabase
         }
 
         /// <summary>
+        /// Names of the options kept in the namespace; an empty list when it has none or the read
+        /// fails.
+        /// </summary>
+        public List<string> ConfigDBGetAllOptions(string nameSpace)
+        {
+            using (TransactionScope transaction = new TransactionScope())
+            {
+                List<string> optionNames = new List<string>();
+
+                using (SQLiteConnection conn = GetConnection())
+                {
+                    try
+                    {
+                        optionNames = ConfigDatabaseHelperMethodsLegacy.GetAllOptionsFromDB(conn, nameSpace);
+                        transaction.Complete();
+                    }
+                    catch (Exception exc)
+                    {
+                        Logger.Logger.LogDebug("Config DB Exception", exc);
+                    }
+
+                    return optionNames;
+                }
+            }
+        }
+
+        /// <summary>
         /// Returns an empty list on failure, never null.
         /// </summary>
         public List<string> GetLayoutNames()
