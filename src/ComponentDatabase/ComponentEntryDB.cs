@@ -148,7 +148,7 @@ namespace CALRIRIX.GeneralFunctionLibrary.ComponentDatabase
 			m_assembliesLoaded = true;
 
 			var location = Assembly.GetExecutingAssembly().Location;
-			location = location.Substring(0, location.LastIndexOf('\\'));
+			location = Path.GetDirectoryName(location);
 			var di = new DirectoryInfo(location);
 
 			foreach (var fi in di.GetFiles("*.dll"))
