@@ -42,6 +42,8 @@ namespace CALRIRIX.GeneralFunctionLibrary
 		private const int HWND_TOP = 0;
 		private const int HWND_TOPMOST = -1;
 
+		private const uint SWP_NOSIZE = 0x0001;
+		private const uint SWP_NOMOVE = 0x0002;
 		private const uint SWP_NOACTIVATE = 0x0010;
 		private const int SW_SHOW = 5;
 		private const int SW_SHOWNA = 8;
@@ -75,15 +77,14 @@ namespace CALRIRIX.GeneralFunctionLibrary
 
 			// To make it visible if hidden.
 			ShowWindow(window.Handle, activate ? SW_SHOW : SW_SHOWNA);
-			// Zero position and size with no SWP_NOMOVE or SWP_NOSIZE means the window is also
-			// moved to 0,0 and given zero size.
+			// SWP_NOMOVE and SWP_NOSIZE keep the window's place and size; the zeros are ignored.
 			SetWindowPos(window.Handle
 				, HWND_TOPMOST
 				, 0
 				, 0
 				, 0
 				, 0
-				, activate ? SWP_SHOWWINDOW : SWP_NOACTIVATE
+				, (activate ? SWP_SHOWWINDOW : SWP_NOACTIVATE) | SWP_NOMOVE | SWP_NOSIZE
 				);
 		}
 
@@ -157,10 +158,8 @@ namespace CALRIRIX.GeneralFunctionLibrary
 			if((x == 0 && y == 0) || x >= vScreenSize.Width || y >= vScreenSize.Height)
 			{
 				Rectangle rect = Screen.PrimaryScreen.WorkingArea;
-				// Width and height are used as the far edge, which assumes the working area starts
-				// at 0,0.
-				form.Location = new Point(rect.Width - form.Width,
-					rect.Height - form.Height);
+				form.Location = new Point(rect.Right - form.Width,
+					rect.Bottom - form.Height);
 			}
 			else
 				form.Location = new Point(x, y);
