@@ -184,13 +184,15 @@ namespace GeneralFunctionLibrary.Tests
         public void AsyncResultIsSetOnceAndWaitedFor()
         {
             IAsyncResult called = null;
-            var result = new AsyncResult<int>(r => called = r, "state");
+            var callbackDone = new ManualResetEvent(false);
+            var result = new AsyncResult<int>(r => { called = r; callbackDone.Set(); }, "state");
             Assert.False(result.IsCompleted);
 
             ThreadPool.QueueUserWorkItem(_ => { Thread.Sleep(100); result.SetOperationResult(42, false); });
             Assert.Equal(42, result.GetOperationResult());
             Assert.True(result.IsCompleted);
             Assert.False(result.CompletedSynchronously);
+            Assert.True(callbackDone.WaitOne(5000));
             Assert.Same(result, called);
             Assert.Equal("state", result.AsyncState);
             Assert.Throws<InvalidOperationException>(() => result.SetOperationResult(43, true));
