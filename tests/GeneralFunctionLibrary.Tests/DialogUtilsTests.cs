@@ -148,11 +148,13 @@ namespace GeneralFunctionLibrary.Tests
             using (var owner = new Form())
             using (var dialog = new ColorDialog())
             {
-                using (CloseModalWith(DialogResult.Cancel))
+                bool ownerTopMostWhileShown = false;
+                using (CloseModalWith(DialogResult.Cancel, () => ownerTopMostWhileShown = owner.TopMost))
                 {
                     Assert.Equal(DialogResult.Cancel, DialogUtils.ShowModalDialog(dialog, owner));
                 }
 
+                Assert.True(ownerTopMostWhileShown);
                 Assert.False(owner.TopMost);
             }
         }
