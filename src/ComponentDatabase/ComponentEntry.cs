@@ -110,7 +110,7 @@ namespace CALRIRIX.GeneralFunctionLibrary.ComponentDatabase
 			}
 			catch(Exception exception)
 			{
-				// A failure is only logged; m_Assembly stays null.
+				// A failure is only logged; m_Assembly stays null and createPlugin returns null.
 				Logger.Logger.Log(LogLevel.Critical, String.Format("Cannot load assembly for {0}", this.m_TypeName), exception);
 			}
 		}
@@ -223,14 +223,15 @@ namespace CALRIRIX.GeneralFunctionLibrary.ComponentDatabase
             if(m_TypeName == "CALRIRIX.IECtrl.IEForm" && !IsLdap)
             {
                 // ignoreCase is true; null is returned if the type is not found.
-                o = Assembly.CreateInstance("CALRIRIX.IECtrl.ChromiumControl", true, BindingFlags.Default, null, null, null, null);
+                o = Assembly?.CreateInstance("CALRIRIX.IECtrl.ChromiumControl", true, BindingFlags.Default, null, null, null, null);
             }
             else
             {
-                o = Assembly.CreateInstance(m_TypeName, true, BindingFlags.Default, null, null, null, null);
+                o = Assembly?.CreateInstance(m_TypeName, true, BindingFlags.Default, null, null, null, null);
             }
 
-            // Returns null if the created object does not implement IL2DotNetLauncherPlugin.
+            // Returns null if the assembly did not load or the created object does not implement
+            // IL2DotNetLauncherPlugin.
             return o as IL2DotNetLauncherPlugin;
         }
         
@@ -245,7 +246,7 @@ namespace CALRIRIX.GeneralFunctionLibrary.ComponentDatabase
 
 			// The plugin type needs a public constructor that takes the control as its only
 			// argument.
-			object o = Assembly.CreateInstance(m_TypeName, true, BindingFlags.Default, null, new object[]{theCtrl}, null, null);
+			object o = Assembly?.CreateInstance(m_TypeName, true, BindingFlags.Default, null, new object[]{theCtrl}, null, null);
 			return o as IL2DotNetLauncherPlugin;
 		}
 		

@@ -188,16 +188,16 @@ namespace CALRIRIX.GeneralFunctionLibrary.ComponentDatabase
 		public IEnumerator<ExecutingComponentEntry> GetEnumerator()
 		{
 			lock(m_padlock) {
-				// The lock covers only getting the enumerator; changes made during the walk make
-				// it throw.
-				return m_Components.GetEnumerator();
+				// The walk runs over a copy taken under the lock, so changes made during it are
+				// not seen and do not make it throw.
+				return new List<ExecutingComponentEntry>(m_Components).GetEnumerator();
 			}
 		}
 
 		IEnumerator IEnumerable.GetEnumerator()
 		{
 			lock(m_padlock) {
-				return m_Components.GetEnumerator();
+				return new List<ExecutingComponentEntry>(m_Components).GetEnumerator();
 			}
 		}
 	}

@@ -203,20 +203,22 @@ namespace CALRIRIX.GeneralFunctionLibrary.ConfigDatabase
                 {
                     try
                     {
-                        // If this throws, optionValue stays null, and that null is cached just
-                        // like a genuinely missing value.
+                        // If this throws, optionValue stays null and nothing is cached, so the
+                        // next get reads the database again.
                         optionValue = ConfigDatabaseHelperMethods.GetFromTagValueDB(conn, nameSpace, optionName);
+
+                        //even if its null add to cache, as soon as it is set it will be updated - this way we can prevent pinging when a value is null
+                        lock (_cache)
+                        {
+                            // A value set while this read ran is newer, so it is kept.
+                            if (!_cache.ContainsKey(CacheKey(nameSpace, optionName)))
+                                _cache[CacheKey(nameSpace, optionName)] = optionValue;
+                        }
                         transaction.Complete();
                     }
                     catch (Exception exc)
                     {
                         Logger.Logger.LogDebug("Config DB Exception", exc);
-                    }
-
-                    //even if its null add to cache, as soon as it is set it will be updated - this way we can prevent pinging when a value is null
-                    lock (_cache)
-                    {
-                        _cache[CacheKey(nameSpace, optionName)] = optionValue;
                     }
 
                     return optionValue;
@@ -392,6 +394,9 @@ namespace CALRIRIX.GeneralFunctionLibrary.ConfigDatabase
                 {
                     try
                     {
+                        // Taken before the delete: re-saving the Default layout removes the row
+                        // that decides the width/height order.
+                        bool isWidthHeightCorrect = ConfigDatabaseHelperMethods.IsWidthHeightCorrect(conn);
                         ConfigDatabaseHelperMethods.DeleteLayout(conn, layoutName);
                         foreach (LayoutNode layout in layoutNodes)
                         {
@@ -404,7 +409,7 @@ namespace CALRIRIX.GeneralFunctionLibrary.ConfigDatabase
                             int width = layout.Bounds.Width;
                             int height = layout.Bounds.Height;
 
-                            ConfigDatabaseHelperMethods.InsertLayoutNode(conn, layoutName, windowName, onTop, parameters, left, top, width, height);
+                            ConfigDatabaseHelperMethods.InsertLayoutNode(conn, layoutName, windowName, onTop, parameters, left, top, width, height, isWidthHeightCorrect);
 
                         }
 

@@ -319,12 +319,10 @@ namespace CALRIRIX.GeneralFunctionLibrary.ConfigDatabase
             }
         }
 
-        internal static bool InsertLayoutNode(SQLiteConnection cnn, string layoutName, string windowName, int onTop, string parameters, int x, int y, int width, int height)
+        internal static bool InsertLayoutNode(SQLiteConnection cnn, string layoutName, string windowName, int onTop, string parameters, int x, int y, int width, int height, bool isWidthHeightCorrect)
         {
             using (var xa = new TransactionScope())
             {
-                // The table is created before the width/height test, so that test never fails on a
-                // missing table inside this call.
                 CreateInternalLayoutsTable(cnn);
                 using (DbCommand cmd = cnn.CreateCommand())
                 {
@@ -365,9 +363,9 @@ namespace CALRIRIX.GeneralFunctionLibrary.ConfigDatabase
                     paramX.Value = x;
                     paramY.Value = y;
 
-                    // This is the same test GetLayoutNodes applies on read, so a swapped write is
-                    // undone on read only while the Default MAIN_WINDOW row gives the same result.
-                    if (!IsWidthHeightCorrect(cnn))
+                    // The caller takes IsWidthHeightCorrect before it deletes the old layout, so
+                    // re-saving the Default layout keeps the order GetLayoutNodes reads with.
+                    if (!isWidthHeightCorrect)
                     {
                         Swap(ref width, ref height);
                     }

@@ -343,11 +343,10 @@ namespace CALRIRIX.GeneralFunctionLibrary.ConfigDatabase
             }
         }
 
-        internal static bool InsertLayoutNode(SQLiteConnection cnn, string layoutName, string windowName, int onTop, string parameters, int x, int y, int width, int height)
+        internal static bool InsertLayoutNode(SQLiteConnection cnn, string layoutName, string windowName, int onTop, string parameters, int x, int y, int width, int height, bool isWidthHeightCorrect)
         {
             using (TransactionScope tscope = new TransactionScope())
             {
-                // The table is created inside the scope, before IsWidthHeightCorrect queries it.
                 CreateInternalLayoutsTable(cnn);
 
                 using (DbCommand cmd = cnn.CreateCommand())
@@ -383,10 +382,10 @@ namespace CALRIRIX.GeneralFunctionLibrary.ConfigDatabase
                     paramX.Value = x;
                     paramY.Value = y;
                     // The swap runs whenever the check is false, which includes a missing table or
-                    // a missing Default/MAIN_WINDOW row. GetLayoutNodes applies the same swap on
-                    // read, so a round trip only gives back the original values while the check
-                    // returns the same answer.
-                    if (!IsWidthHeightCorrect(cnn))
+                    // a missing Default/MAIN_WINDOW row. The caller takes the check before it
+                    // deletes the old layout, so re-saving the Default layout keeps the order
+                    // GetLayoutNodes reads with.
+                    if (!isWidthHeightCorrect)
                     {
                         Swap(ref width, ref height);
                     }

@@ -343,6 +343,9 @@ namespace CALRIRIX.GeneralFunctionLibrary.ConfigDatabase
                 {
                     try
                     {
+                        // Taken before the delete: re-saving the Default layout removes the row
+                        // that decides the width/height order.
+                        bool isWidthHeightCorrect = ConfigDatabaseHelperMethodsLegacy.IsWidthHeightCorrect(conn);
                         ConfigDatabaseHelperMethodsLegacy.DeleteLayout(conn, layoutName);
                         foreach (LayoutNode layout in layoutNodes)
                         {
@@ -357,7 +360,7 @@ namespace CALRIRIX.GeneralFunctionLibrary.ConfigDatabase
 
                             // Enumerating layoutNodes happens inside the transaction. An exception
                             // thrown by the sequence itself also rolls everything back.
-                            ConfigDatabaseHelperMethodsLegacy.InsertLayoutNode(conn, layoutName, windowName, onTop, parameters, left, top, width, height);
+                            ConfigDatabaseHelperMethodsLegacy.InsertLayoutNode(conn, layoutName, windowName, onTop, parameters, left, top, width, height, isWidthHeightCorrect);
 
                         }
                         

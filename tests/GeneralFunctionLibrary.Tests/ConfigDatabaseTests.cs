@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Data.SQLite;
 using System.Drawing;
@@ -42,6 +43,27 @@ namespace GeneralFunctionLibrary.Tests
         {
             Assert.Null(Store.ConfigDBGetOption("NeverSet", "Anything"));
             Assert.Empty(Store.ConfigDBGetAllOptions("NeverSet"));
+        }
+
+        [Fact]
+        public void ReadThatFailsIsNotCached()
+        {
+            Assert.True(ConfigDatabaseLegacy.Instance.ConfigDBSetOption("ReadFails", "Colour", "red"));
+            RenameTable("ReadFails", "ReadFailsAway");
+            Assert.Null(Store.ConfigDBGetOption("ReadFails", "Colour"));
+            RenameTable("ReadFailsAway", "ReadFails");
+
+            Assert.Equal("red", Store.ConfigDBGetOption("ReadFails", "Colour"));
+        }
+
+        private static void RenameTable(string from, string to)
+        {
+            using (SQLiteConnection conn = Store.GetConnection())
+            using (SQLiteCommand cmd = conn.CreateCommand())
+            {
+                cmd.CommandText = "ALTER TABLE " + from + " RENAME TO " + to;
+                cmd.ExecuteNonQuery();
+            }
         }
 
         [Fact]
@@ -117,6 +139,23 @@ namespace GeneralFunctionLibrary.Tests
             AssertLayout(new[] { Nodes[1] }, Store.GetLayoutNodes("Before"));
             AssertLayout(Nodes, Store.GetLayoutNodes(LayoutNode.DEFAULT_LAYOUT_NAME));
             AssertLayout(new[] { Nodes[1] }, Store.GetLayoutNodes("After"));
+        }
+
+        [Fact]
+        public void ResavingTheDefaultLayoutKeepsTheOrderOtherLayoutsAreReadWith()
+        {
+            var tallMainWindow = new LayoutNode("MAIN_WINDOW", false, "main", new Rectangle(0, 0, 600, 800));
+            foreach (Action<string, IEnumerable<LayoutNode>> updateLayout in new Action<string, IEnumerable<LayoutNode>>[] { Store.UpdateLayout, ConfigDatabaseLegacy.Instance.UpdateLayout })
+            {
+                Store.DeleteAllLayouts();
+                // Stored as Width 800 and Height 600, which reads as width-height order.
+                updateLayout(LayoutNode.DEFAULT_LAYOUT_NAME, new[] { tallMainWindow });
+                updateLayout("Other", new[] { Nodes[1] });
+                updateLayout(LayoutNode.DEFAULT_LAYOUT_NAME, Nodes);
+
+                AssertLayout(new[] { Nodes[1] }, Store.GetLayoutNodes("Other"));
+                AssertLayout(Nodes, Store.GetLayoutNodes(LayoutNode.DEFAULT_LAYOUT_NAME));
+            }
         }
 
         [Fact]

@@ -73,6 +73,11 @@ namespace GeneralFunctionLibrary.Tests
             Assert.False(entry.Instances.Remove(firstEntry));
             Assert.Null(registry.FindExecutingComponent(first));
 
+            // A walk over the running instances is not broken by an instance added during it.
+            foreach (ExecutingComponentEntry running in entry.Instances)
+                entry.Instances.Add("launch HSBA.L", Launch(entry, "HSBA.L"));
+            Assert.Equal(2, entry.Instances.Count);
+
             registry.ClearAllExecutingComponents();
             Assert.True(second.Disposed);
             Assert.Empty(registry.GetAllExecutingComponents());
