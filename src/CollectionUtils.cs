@@ -38,9 +38,9 @@ namespace CALRIRIX.GeneralFunctionLibrary
             // Both are null here or both are set, so checking one covers both; two nulls count as
             // equal.
             if (enumerable1 != null)
+            using (IEnumerator<T> enumerator1 = enumerable1.GetEnumerator())
+            using (IEnumerator<T> enumerator2 = enumerable2.GetEnumerator())
             {
-                IEnumerator<T> enumerator1 = enumerable1.GetEnumerator();
-                IEnumerator<T> enumerator2 = enumerable2.GetEnumerator();
                 // Walks both sequences in step, so order matters: {1,2} and {2,1} compare unequal.
                 while (enumerator1.MoveNext())
                 {

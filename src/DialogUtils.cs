@@ -142,7 +142,8 @@ namespace CALRIRIX.GeneralFunctionLibrary
 		}
 
 		/// <summary>
-		/// Uses x and y unless they are 0,0 or fall past the virtual screen less a 50 by 30 margin;
+		/// Uses x and y unless they are 0,0, fall before the virtual screen's left or top edge, or
+		/// fall past it less a 50 by 30 margin;
 		/// otherwise the form goes in the bottom-right corner of the primary working area.
 		/// </summary>
 		public static void EnsureWindowIsVisible(Form form, int x, int y)
@@ -155,7 +156,7 @@ namespace CALRIRIX.GeneralFunctionLibrary
 			vScreenSize.Height -= 30;
 
 			// Make sure that the windows is actually on the screen	
-			if((x == 0 && y == 0) || x >= vScreenSize.Width || y >= vScreenSize.Height)
+			if((x == 0 && y == 0) || x < vScreenSize.Left || y < vScreenSize.Top || x >= vScreenSize.Right || y >= vScreenSize.Bottom)
 			{
 				Rectangle rect = Screen.PrimaryScreen.WorkingArea;
 				form.Location = new Point(rect.Right - form.Width,
@@ -202,9 +203,10 @@ namespace CALRIRIX.GeneralFunctionLibrary
 		{
 			Contract.Requires(text != null);
 
-			// A temporary owner is made TopMost so the box opens above all windows; this form is
-			// never shown or disposed here.
-			if(ownerForm == null) ownerForm = new Form(); // have to have ownerForm to make sure the message
+			// A temporary owner is made TopMost so the box opens above all windows; it is never
+			// shown, and it is disposed once the box closes.
+			Form tempOwner = null;
+			if(ownerForm == null) ownerForm = tempOwner = new Form(); // have to have ownerForm to make sure the message
 														  // is initially on top.
 
 			bool tempTopSetting = ownerForm.TopMost;
@@ -218,6 +220,7 @@ namespace CALRIRIX.GeneralFunctionLibrary
 			// owner still TopMost.
 			_modalDialogShown = false;
 			ownerForm.TopMost = tempTopSetting;
+			if(tempOwner != null) tempOwner.Dispose();
 
 			return result;
 		}
@@ -238,7 +241,8 @@ namespace CALRIRIX.GeneralFunctionLibrary
 		{
 			Contract.Requires(dialog != null);
 
-			if(ownerForm == null) ownerForm = new Form();
+			Form tempOwner = null;
+			if(ownerForm == null) ownerForm = tempOwner = new Form();
 			// have to have ownerForm to make sure the modal dialog
 			// shows up on top and not as modal
 
@@ -249,6 +253,7 @@ namespace CALRIRIX.GeneralFunctionLibrary
 
 			DialogResult result = dialog.ShowDialog(ownerForm);
 			_modalDialogShown = false;
+			if(tempOwner != null) tempOwner.Dispose();
 
 			return result;
 		}
@@ -264,7 +269,8 @@ namespace CALRIRIX.GeneralFunctionLibrary
 		public static DialogResult ShowModalDialog(CommonDialog dialog
 			, Form ownerForm)
 		{
-			if(ownerForm == null) ownerForm = new Form();
+			Form tempOwner = null;
+			if(ownerForm == null) ownerForm = tempOwner = new Form();
 			// have to have ownerForm to make sure the modal 
 			// dialog shows up on top and not as modal
 
@@ -277,6 +283,7 @@ namespace CALRIRIX.GeneralFunctionLibrary
 			DialogResult result = dialog.ShowDialog(ownerForm);
 			_modalDialogShown = false;
 			ownerForm.TopMost = topMost;
+			if(tempOwner != null) tempOwner.Dispose();
 
 			return result;
 		}

@@ -82,8 +82,7 @@ namespace CALRIRIX.GeneralFunctionLibrary
         }
 
         /// <summary>
-        /// Pinning an already pinned key adds a second pinned entry, as the pinned list is not
-        /// searched.
+        /// Pinning an already pinned key leaves the pinned entry as it is.
         /// </summary>
         public void Pin(HistoryItem pinItem)
         {
@@ -95,14 +94,16 @@ namespace CALRIRIX.GeneralFunctionLibrary
                 _unpinnedItems.RemoveAt(index);
             }
             // add the item in the proper location
-            _pinnedItems.Add(pinItem);
+            if (!IsPinned(pinItem))
+                _pinnedItems.Add(pinItem);
 
             // fire events
             if (Changed != null) Changed(this, System.EventArgs.Empty);
         }
 
         /// <summary>
-        /// Inserts into unpinned even when the key was not pinned, and does not trim to MaxSize.
+        /// Puts the item at the top of unpinned even when the key was not pinned, replacing an
+        /// unpinned entry with the same key, and does not trim to MaxSize.
         /// </summary>
         public void Unpin(HistoryItem pinItem)
         {
@@ -114,6 +115,7 @@ namespace CALRIRIX.GeneralFunctionLibrary
                 _pinnedItems.RemoveAt(index);
             }
             // add the item in the proper location
+            _unpinnedItems.RemoveAll(item => item.Key == pinItem.Key);
             _unpinnedItems.Insert(0, pinItem);
 
             // fire events

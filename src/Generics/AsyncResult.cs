@@ -52,6 +52,9 @@ namespace CALRIRIX.GeneralFunctionLibrary.Generics
         
         public void SetOperationResult(Exception exception, bool completedSynchronously)
         {
+            // A second call throws here, before it can touch the first result.
+            if (IsCompleted)
+                throw new InvalidOperationException("The result of the operation can only be set once.");
             // store the result
             _exception = exception;
             // The exchange sets the new status atomically and returns the old one, so concurrent
@@ -111,6 +114,8 @@ namespace CALRIRIX.GeneralFunctionLibrary.Generics
         /// </summary>
         public void SetOperationResult(T result, bool completedSynchronously)
         {
+            if (IsCompleted)
+                throw new InvalidOperationException("The result of the operation can only be set once.");
             _result = result;
             SetOperationResult(null, completedSynchronously);
         }
