@@ -77,6 +77,8 @@ namespace CALRIRIX.GeneralFunctionLibrary.Fix
             while (pos < message.Length)
             {
                 int index = message.IndexOf('\u0001', pos);
+                // The last plain field may end the message without a separator.
+                if (index < 0) index = message.Length;
                 string simple = message.Substring(pos, index - pos);
 
                 if (index < message.Length - 1 && message[index + 1] == '\u0002')
@@ -205,7 +207,8 @@ namespace CALRIRIX.GeneralFunctionLibrary.Fix
 
         public bool TryRemove(FixTag tag)
         {
-            return m_entries.Remove(tag);
+            // A read-only message keeps its entries, as in Remove, and reports false.
+            return !ReadOnly && m_entries.Remove(tag);
         }
 
         public void Remove(FixTag tag)

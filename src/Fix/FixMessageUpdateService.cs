@@ -96,10 +96,12 @@ namespace CALRIRIX.GeneralFunctionLibrary.Fix
         protected void FireEvent(IUpdate update)
         {
             SingleParamDelegate<IUpdate> handler;
+            EventSerializer eventFirer;
 
 						// The subscriber list is captured at fire time; later changes do not
-						// affect this update.
-						lock(_eventPadlock) { handler = _updateEventDelegate; }
+						// affect this update. The serializer is taken with it, so a dispose meanwhile
+						// leaves both set or both null.
+						lock(_eventPadlock) { handler = _updateEventDelegate; eventFirer = _eventFirer; }
 
             if(handler != null)
             {
@@ -113,9 +115,7 @@ namespace CALRIRIX.GeneralFunctionLibrary.Fix
                                       m(update);
                               }
                       };
-                // This throws NullReferenceException once the service has been disposed, because
-                // _eventFirer is null.
-                _eventFirer.AddMessage(d);
+                eventFirer.AddMessage(d);
             }
             else
             {

@@ -118,11 +118,8 @@ namespace CALRIRIX.GeneralFunctionLibrary.Fix {
         /// Provides the requester, if needed...
         /// </summary>
         public void _OnDownloadComplete() {
-            // This is raised each time the requester signals. It neither checks nor sets the
-            // once-only flag.
-            if (OnDownloadComplete != null) {
-                OnDownloadComplete();
-            }
+            // The requester's signal goes through the once-only flag like any other.
+            FireDownloadComplete();
         }
 
         /// <summary>
@@ -199,16 +196,19 @@ namespace CALRIRIX.GeneralFunctionLibrary.Fix {
             if (_disposed)
                 return;
 
-            if (_fixObjects != null) {
+            // The finalizer passes false and touches no other managed object, which may already
+            // be finalized.
+            if (disposing && _fixObjects != null) {
                 lock (_fixObjects) {
                     _fixObjects.Clear();
                 }
             }
 
-            if (_requester != null) {
-                // Unsubscribe before cancelling, so no further message reaches this object while
-                // it is torn down.
+            if (disposing && _requester != null) {
+                // Unsubscribe before cancelling, so no further message or signal reaches this
+                // object while it is torn down.
                 _requester.OnFixUpdate -= OnRequesterUpdate;
+                _requester.OnDownloadComplete -= _OnDownloadComplete;
                 _requester.CancelRequest();
                 _requester.Dispose();
                 _requester = null;
@@ -274,6 +274,11 @@ namespace CALRIRIX.GeneralFunctionLibrary.Fix {
                         // Validation runs outside the lock. A rejected message raises no event and
                         // calls no derived hook.
                         if (!fac.ValidateUpdateMessage(message, fixObj)) {
+                            // A new object whose first message is rejected is not kept, so the
+                            // next message for the key creates it and reaches AddItem.
+                            if (needReinsert) {
+                                RemoveKey(primaryKey, fixObj);
+                            }
                             return;
                         }
                         if (!needReinsert) {
@@ -288,9 +293,7 @@ namespace CALRIRIX.GeneralFunctionLibrary.Fix {
                         // A final update removes the key from the collection, so a later message
                         // with that key creates a fresh object.
                         if (resultUpdate != null && resultUpdate.FinalObject()) {
-                            lock (_fixObjects) {
-                                _fixObjects.Remove(primaryKey);
-                            }
+                            RemoveKey(primaryKey, fixObj);
                             RemoveItem(fixObj);
                         }
                         else if (needReinsert) {
@@ -311,6 +314,21 @@ namespace CALRIRIX.GeneralFunctionLibrary.Fix {
                     if (result != null) {
                         FireEvent(result);
                     }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Takes the key out of the collection, and out of the upper-case index where this object
+        /// holds its upper-case form.
+        /// </summary>
+        private void RemoveKey(string primaryKey, IFixObject fixObj) {
+            lock (_fixObjects) {
+                _fixObjects.Remove(primaryKey);
+                IFixObject indexed;
+                var upper = primaryKey.ToUpper();
+                if (_upperCaseCache.TryGetValue(upper, out indexed) && indexed == fixObj) {
+                    _upperCaseCache.Remove(upper);
                 }
             }
         }

@@ -76,6 +76,8 @@ namespace GeneralFunctionLibrary.Tests
         {
             public readonly List<string> Calls = new List<string>();
             public CollectionService(Factory factory, Requester requester) : base(factory, requester) { }
+            public FixObjectCollection UpperCaseCache { get { return _upperCaseCache; } }
+            public void DisposeAsTheFinalizerDoes() { Dispose(false); }
             protected override void AddItem(IFixObject theObject) { Calls.Add("add " + ((TestObject)theObject).Key); }
             protected override void UpdateItem(IFixObject theObject) { Calls.Add("update " + ((TestObject)theObject).Key); }
             protected override void RemoveItem(IFixObject theObject) { Calls.Add("remove " + ((TestObject)theObject).Key); }
@@ -160,6 +162,35 @@ namespace GeneralFunctionLibrary.Tests
             Assert.Equal(1, requester.Disposals);
             Assert.Equal(1, factory.Disposals);
             Assert.Empty(collection);
+        }
+
+        [Fact]
+        public void RejectedFirstMessageAndEndedObjectLeaveNoObjectBehind()
+        {
+            var requester = new Requester();
+            var service = new CollectionService(new Factory(), requester);
+
+            requester.Send(Message("X", "hsba.l"));
+            requester.Send(Message("W", "hsba.l"));
+            requester.Send(Message("F", "hsba.l"));
+            requester.Send(Message("W", "hsba.l"));
+
+            Assert.Equal(new[] { "add hsba.l", "remove hsba.l", "add hsba.l" }, service.Calls);
+            var collection = (FixObjectCollection)service.GetCollection();
+            Assert.Same(collection["hsba.l"], service.UpperCaseCache["HSBA.L"]);
+            service.Dispose();
+        }
+
+        [Fact]
+        public void FinalizerLeavesTheRequesterAlone()
+        {
+            var requester = new Requester();
+            var service = new CollectionService(new Factory(), requester);
+
+            service.DisposeAsTheFinalizerDoes();
+
+            Assert.Equal(0, requester.Cancels);
+            Assert.Equal(0, requester.Disposals);
         }
 
         [Fact]
