@@ -191,7 +191,7 @@ namespace CALRIRIX.GeneralFunctionLibrary
                 // The count is read again for each added item so that items appended earlier are
                 // matched too, and duplicates within addedList are added only once.
                 int baseListCount = baseList.Count;
-                bool isItemInBaseList = true;
+                bool isItemMissingFromBaseList = true;
                 for (int baseIndex = 0; baseIndex < baseListCount; baseIndex++)
                 {
                     if (comparer.Compare(baseList[baseIndex], item) == 0)
@@ -202,13 +202,12 @@ namespace CALRIRIX.GeneralFunctionLibrary
                             // its position. Without it the base element wins.
                             baseList[baseIndex] = item;
                         }
-                        // Despite its name, this flag ends up false when a match is found; the
-                        // item is appended only when nothing in baseList compares equal.
-                        isItemInBaseList = false;
+                        // The item is appended only when nothing in baseList compares equal.
+                        isItemMissingFromBaseList = false;
                         break;
                     }
                 }
-                if (isItemInBaseList)
+                if (isItemMissingFromBaseList)
                     baseList.Add(item);
             }
 

@@ -121,11 +121,11 @@ namespace CALRIRIX.GeneralFunctionLibrary.ComponentDatabase
 			theDoc.XmlResolver = null;
 			theDoc.Load(theFile);
 
-			XmlNode logicalTasksTop = theDoc.SelectSingleNode("/DotNetLauncher/ComponentDB/Components");
+			XmlNode componentsNode = theDoc.SelectSingleNode("/DotNetLauncher/ComponentDB/Components");
 
-			if(logicalTasksTop != null)
+			if(componentsNode != null)
 			{
-				foreach(XmlNode ctNode in logicalTasksTop.ChildNodes)
+				foreach(XmlNode ctNode in componentsNode.ChildNodes)
 				{
 					// Every child node becomes an entry, and Add throws on a duplicate ID, so the
 					// config must not repeat an ID.

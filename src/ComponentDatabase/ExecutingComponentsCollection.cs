@@ -32,12 +32,12 @@ namespace CALRIRIX.GeneralFunctionLibrary.ComponentDatabase
 				if( ! m_ParentComponent.CanAddInstance )
 					return null;
 
-				ExecutingComponentEntry ttAdd =
+				ExecutingComponentEntry entry =
 					new ExecutingComponentEntry(m_ParentComponent.ID,
 												componentLaunchTokens,
 												windowHandle);
-				m_Components.Add(ttAdd);
-				return ttAdd;
+				m_Components.Add(entry);
+				return entry;
 			}
 		}
 

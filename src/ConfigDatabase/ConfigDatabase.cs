@@ -151,8 +151,8 @@ namespace CALRIRIX.GeneralFunctionLibrary.ConfigDatabase
                     {
                         ConfigDatabaseHelperMethods.CreateTable(conn, nameSpace);
 
-                        bool success2 = ConfigDatabaseHelperMethods.UpdateInToTagValueDB(conn, nameSpace, optionName, optionValue);
-                        if (!success2)
+                        bool updated = ConfigDatabaseHelperMethods.UpdateInToTagValueDB(conn, nameSpace, optionName, optionValue);
+                        if (!updated)
                         {
                             success = ConfigDatabaseHelperMethods.InsertInToTagValueDB(conn, nameSpace, optionName, optionValue);
                         }

@@ -488,9 +488,9 @@ namespace CALRIRIX.GeneralFunctionLibrary.ConfigDatabase
         /// </summary>
         private static void Swap(ref Int32 x, ref Int32 y)
         {
-            Int32 tempY = x;
+            Int32 temp = x;
             x = y;
-            y = tempY;
+            y = temp;
         }
         #endregion
         internal static List<string> GetAllOptionsFromDB(SQLiteConnection cnn, string tableName)

@@ -39,11 +39,11 @@ namespace CALRIRIX.GeneralFunctionLibrary.ConfigDatabase
         /// </summary>
         internal static void CreateTable(SQLiteConnection cnn, string tableName)
         {
-            using (DbCommand compileCmd = cnn.CreateCommand())
+            using (DbCommand cmd = cnn.CreateCommand())
             {
-                compileCmd.CommandText = "CREATE TABLE IF NOT EXISTS " + tableName + " (OptionName TEXT, Value TEXT, CONSTRAINT PrimKey_OptName PRIMARY KEY (OptionName))";
+                cmd.CommandText = "CREATE TABLE IF NOT EXISTS " + tableName + " (OptionName TEXT, Value TEXT, CONSTRAINT PrimKey_OptName PRIMARY KEY (OptionName))";
 
-                compileCmd.ExecuteNonQuery();
+                cmd.ExecuteNonQuery();
             }
         }
 
@@ -197,23 +197,23 @@ namespace CALRIRIX.GeneralFunctionLibrary.ConfigDatabase
 
         internal static void CreateMainUIToolbarLayoutsTable(SQLiteConnection cnn)
         {
-            using (DbCommand compileCmd = cnn.CreateCommand())
+            using (DbCommand cmd = cnn.CreateCommand())
             {
-                compileCmd.CommandText =
+                cmd.CommandText =
                     @"CREATE TABLE IF NOT EXISTS [MainUIToolbarLayouts] ([LayoutName] TEXT, [Toolbar] TEXT, [Visible] INTEGER, [LocationX] INTEGER, [LocationY] INTEGER, PRIMARY KEY ([LayoutName], [Toolbar]))";
-                compileCmd.ExecuteNonQuery();
+                cmd.ExecuteNonQuery();
             }
         }
 
         internal static void CreateInternalLayoutsTable(SQLiteConnection cnn)
         {
-            using (DbCommand compileCmd = cnn.CreateCommand())
+            using (DbCommand cmd = cnn.CreateCommand())
             {
                 // There is no primary key, so inserting the same layout and window twice keeps
                 // both rows, and GetLayoutNodes returns both.
-                compileCmd.CommandText =
+                cmd.CommandText =
                     @"CREATE TABLE IF NOT EXISTS [InternalLayouts] ([LayoutName] TEXT, [WindowName] TEXT, [TopMost] INTEGER, [Parameters] TEXT, [X] INTEGER, [Y] INTEGER, [Height] INTEGER, [Width] INTEGER)";
-                compileCmd.ExecuteNonQuery();
+                cmd.ExecuteNonQuery();
             }
         }
 

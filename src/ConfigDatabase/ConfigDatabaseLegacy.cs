@@ -139,8 +139,8 @@ namespace CALRIRIX.GeneralFunctionLibrary.ConfigDatabase
                     {
                         ConfigDatabaseHelperMethodsLegacy.CreateTable(conn, nameSpace);
 
-                        bool success2 = ConfigDatabaseHelperMethodsLegacy.UpdateInToTagValueDB(conn, nameSpace, optionName, optionValue);
-                        if (!success2)
+                        bool updated = ConfigDatabaseHelperMethodsLegacy.UpdateInToTagValueDB(conn, nameSpace, optionName, optionValue);
+                        if (!updated)
                         {
                             success = ConfigDatabaseHelperMethodsLegacy.InsertInToTagValueDB(conn, nameSpace, optionName, optionValue);
                         }

@@ -177,20 +177,20 @@ namespace CALRIRIX.GeneralFunctionLibrary.Fix
         public bool TryGet(FixTag tag, out string value)
         {
             FixEntry entry;
-            bool b = m_entries.TryGetValue(tag, out entry);
+            bool found = m_entries.TryGetValue(tag, out entry);
             // On a miss, value is string.Empty, not null.
-            if (b)
+            if (found)
                 value = entry.Value;
             else
                 value = string.Empty;
 
-            return b;
+            return found;
         }
 
         public bool TryGet(FixTag tag, ref FixEntry entry)
         {
-            bool b = m_entries.TryGetValue(tag, out entry);
-            return b;
+            bool found = m_entries.TryGetValue(tag, out entry);
+            return found;
         }
 
         public bool TryGetComplexEntry(FixTag tag, ref FixComplexEntry entry)

@@ -241,7 +241,7 @@ namespace CALRIRIX.GeneralFunctionLibrary.Fix {
                     IUpdate resultUpdate = null;
 
                     IFixObject fixObj;
-                    bool needReinsert = false;
+                    bool isNewObject = false;
                     // Lookup and creation share one lock, so two threads can't create two objects
                     // for the same key.
                     lock (_fixObjects) {
@@ -265,7 +265,7 @@ namespace CALRIRIX.GeneralFunctionLibrary.Fix {
                                 }
                                 // Marks the object as newly created. This skips ForceReinsert and
                                 // picks AddItem over UpdateItem below.
-                                needReinsert = true;
+                                isNewObject = true;
                             }
                         }
                     }
@@ -276,12 +276,12 @@ namespace CALRIRIX.GeneralFunctionLibrary.Fix {
                         if (!fac.ValidateUpdateMessage(message, fixObj)) {
                             // A new object whose first message is rejected is not kept, so the
                             // next message for the key creates it and reaches AddItem.
-                            if (needReinsert) {
+                            if (isNewObject) {
                                 RemoveKey(primaryKey, fixObj);
                             }
                             return;
                         }
-                        if (!needReinsert) {
+                        if (!isNewObject) {
                             // For an existing object, the factory may produce an extra message. It
                             // is processed recursively before the current one.
                             var newMessage = fac.ForceReinsert(message, fixObj);
@@ -296,7 +296,7 @@ namespace CALRIRIX.GeneralFunctionLibrary.Fix {
                             RemoveKey(primaryKey, fixObj);
                             RemoveItem(fixObj);
                         }
-                        else if (needReinsert) {
+                        else if (isNewObject) {
                             AddItem(fixObj);
                         }
                         else {

@@ -15,18 +15,18 @@ namespace CALRIRIX.GeneralFunctionLibrary.Fix
 		/// </summary>
 		public FixSimpleEntry(string fixMessage)
 		{
-			int num = fixMessage.IndexOf('=');
-			if (num < 0)
+			int separatorIndex = fixMessage.IndexOf('=');
+			if (separatorIndex < 0)
 			{
 				throw new Exception("Equal sign not found.");
 			}
-			this.m_tag = (FixTag)uint.Parse(fixMessage.Substring(0, num));
-			if (num == fixMessage.Length - 1)
+			this.m_tag = (FixTag)uint.Parse(fixMessage.Substring(0, separatorIndex));
+			if (separatorIndex == fixMessage.Length - 1)
 			{
 				this.m_value = string.Empty;
 				return;
 			}
-			this.m_value = fixMessage.Substring(num + 1);
+			this.m_value = fixMessage.Substring(separatorIndex + 1);
 		}
 
 		public override void ToStringBuilder(StringBuilder sb)

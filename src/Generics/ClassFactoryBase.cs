@@ -11,8 +11,8 @@ namespace CALRIRIX.GeneralFunctionLibrary.Generics
     {
         #region Class Fields
         private readonly object _syncRoot = new object();
-        protected IList<MethodInfo> FactoryMap => _Dictionary;
-        private readonly List<MethodInfo> _Dictionary = new List<MethodInfo>();
+        protected IList<MethodInfo> FactoryMap => _factoryMethods;
+        private readonly List<MethodInfo> _factoryMethods = new List<MethodInfo>();
         #endregion
 
         /// <summary>
@@ -49,7 +49,7 @@ namespace CALRIRIX.GeneralFunctionLibrary.Generics
             { 
                 // Duplicates are not checked; adding the same method twice only repeats the
                 // attempt.
-                _Dictionary.Add(info);
+                _factoryMethods.Add(info);
             }
         }
     }

@@ -133,20 +133,20 @@ namespace CALRIRIX.GeneralFunctionLibrary.StreamingFigures
                 {
                     insertRowCommand.CommandText = "INSERT INTO SelectedBalances VALUES(?, ?)";
 
-                    DbParameter parameter = insertRowCommand.CreateParameter();
+                    DbParameter idParameter = insertRowCommand.CreateParameter();
 
-                    parameter.SourceColumn = "ID";
-                    parameter.Value = null;
+                    idParameter.SourceColumn = "ID";
+                    idParameter.Value = null;
 
-                    DbParameter parameter2 = insertRowCommand.CreateParameter();
+                    DbParameter nameParameter = insertRowCommand.CreateParameter();
 
-                    parameter2.SourceColumn = "balanceType";
-                    parameter2.Value = streamingFigureName;
+                    nameParameter.SourceColumn = "balanceType";
+                    nameParameter.Value = streamingFigureName;
 
                     // The order of these Add calls matches the two "?" placeholders. SourceColumn
                     // does not bind by name.
-                    insertRowCommand.Parameters.Add(parameter);
-                    insertRowCommand.Parameters.Add(parameter2);
+                    insertRowCommand.Parameters.Add(idParameter);
+                    insertRowCommand.Parameters.Add(nameParameter);
 
                     insertRowCommand.ExecuteNonQuery();
                 }
@@ -169,18 +169,18 @@ namespace CALRIRIX.GeneralFunctionLibrary.StreamingFigures
                 {
                     insertRowCommand.CommandText = "INSERT INTO PhysicalStreamingFigures VALUES(?, ?)";
 
-                    DbParameter parameter = insertRowCommand.CreateParameter();
+                    DbParameter idParameter = insertRowCommand.CreateParameter();
 
-                    parameter.SourceColumn = "StreamingFigureId";
-                    parameter.Value = null;
+                    idParameter.SourceColumn = "StreamingFigureId";
+                    idParameter.Value = null;
 
-                    DbParameter parameter2 = insertRowCommand.CreateParameter();
+                    DbParameter nameParameter = insertRowCommand.CreateParameter();
 
-                    parameter2.SourceColumn = "StreamingFigureName";
-                    parameter2.Value = streamingFigureName;
+                    nameParameter.SourceColumn = "StreamingFigureName";
+                    nameParameter.Value = streamingFigureName;
 
-                    insertRowCommand.Parameters.Add(parameter);
-                    insertRowCommand.Parameters.Add(parameter2);
+                    insertRowCommand.Parameters.Add(idParameter);
+                    insertRowCommand.Parameters.Add(nameParameter);
 
                     insertRowCommand.ExecuteNonQuery();
                 }
