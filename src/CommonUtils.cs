@@ -10,7 +10,7 @@ namespace CALRIRIX.GeneralFunctionLibrary
 		/// <summary>
 		/// One shared instance is given to every thread that calls SetCultureToGB.
 		/// </summary>
-		private static readonly CultureInfo _defaultCulture = new CultureInfo("en-GB");
+		private static readonly CultureInfo _defaultCulture = new CultureInfo(DEFAULT_CULTURE);
 		private const string DEFAULT_CULTURE = "en-GB";
 		
         /// <summary>

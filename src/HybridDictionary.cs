@@ -1,3 +1,7 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
 namespace CALRIRIX.GeneralFunctionLibrary
 
 {
@@ -6,31 +10,29 @@ namespace CALRIRIX.GeneralFunctionLibrary
 	/// finds 20 or more. Only Add checks this; the indexer setter, Remove and Clear never change
 	/// the backing store, so it never switches back.
 	/// </summary>
-	public class HybridDictionary<K, V> : System.Collections.Generic.IDictionary<K, V>, System.Collections.Generic.ICollection<System.Collections.Generic.KeyValuePair<K, V>>, System.Collections.Generic.IEnumerable<System.Collections.Generic.KeyValuePair<K, V>>, System.Collections.IEnumerable, System.ICloneable, System.IEquatable<System.Collections.Generic.IDictionary<K, V>>
+	public class HybridDictionary<K, V> : IDictionary<K, V>, ICollection<KeyValuePair<K, V>>, IEnumerable<KeyValuePair<K, V>>, IEnumerable, ICloneable, IEquatable<IDictionary<K, V>>
 	{
-		private System.Collections.Generic.IDictionary<K, V> _dictionary;
+		private IDictionary<K, V> _dictionary;
 
-		public System.Collections.Generic.IEnumerable<K> Keys
+		public IEnumerable<K> Keys
 		{
 			get
 			{
-				foreach (System.Collections.Generic.KeyValuePair<K, V> current in this)
+				foreach (KeyValuePair<K, V> current in this)
 				{
 					yield return current.Key;
 				}
-				yield break;
 			}
 		}
 
-		public System.Collections.Generic.IEnumerable<V> Values
+		public IEnumerable<V> Values
 		{
 			get
 			{
-				foreach (System.Collections.Generic.KeyValuePair<K, V> current in this)
+				foreach (KeyValuePair<K, V> current in this)
 				{
 					yield return current.Value;
 				}
-				yield break;
 			}
 		}
 
@@ -44,20 +46,20 @@ namespace CALRIRIX.GeneralFunctionLibrary
 			// Exactly 20 still starts list-backed, and 21 or more starts hashed.
 			if (capacity > 20)
 			{
-				this._dictionary = new System.Collections.Generic.Dictionary<K, V>(capacity);
+				this._dictionary = new Dictionary<K, V>(capacity);
 				return;
 			}
 			this._dictionary = new ListDictionary<K, V>(capacity);
 		}
 
-		public HybridDictionary(System.Collections.Generic.IDictionary<K, V> dictionary)
+		public HybridDictionary(IDictionary<K, V> dictionary)
 		{
 			if (dictionary.Count > 20)
 			{
-				this._dictionary = new System.Collections.Generic.Dictionary<K, V>(dictionary);
+				this._dictionary = new Dictionary<K, V>(dictionary);
 				return;
 			}
-			this._dictionary = new ListDictionary<K, V>((System.Collections.Generic.IEnumerable<System.Collections.Generic.KeyValuePair<K, V>>)dictionary);
+			this._dictionary = new ListDictionary<K, V>(dictionary);
 		}
 
 		/// <summary>
@@ -66,7 +68,7 @@ namespace CALRIRIX.GeneralFunctionLibrary
 		/// </summary>
 		public bool ContainsKey(K key)
 		{
-			foreach (System.Collections.Generic.KeyValuePair<K, V> current in this)
+			foreach (KeyValuePair<K, V> current in this)
 			{
 				if (current.Key.Equals(key))
 				{
@@ -78,7 +80,7 @@ namespace CALRIRIX.GeneralFunctionLibrary
 
 		public bool TryGetValue(K key, out V value)
 		{
-			foreach (System.Collections.Generic.KeyValuePair<K, V> current in this)
+			foreach (KeyValuePair<K, V> current in this)
 			{
 				if (current.Key.Equals(key))
 				{
@@ -103,9 +105,9 @@ namespace CALRIRIX.GeneralFunctionLibrary
 			// into a Dictionary and then adds.
 			if (this._dictionary.Count >= 20 && this._dictionary is ListDictionary<K, V>)
 			{
-				this._dictionary = new System.Collections.Generic.Dictionary<K, V>(this._dictionary);
+				this._dictionary = new Dictionary<K, V>(this._dictionary);
 			}
-			this._dictionary.Add(new System.Collections.Generic.KeyValuePair<K, V>(key, value));
+			this._dictionary.Add(new KeyValuePair<K, V>(key, value));
 		}
 
 		public bool Remove(K key)
@@ -128,19 +130,19 @@ namespace CALRIRIX.GeneralFunctionLibrary
 		/// <summary>
 		/// Returns a snapshot list, so later changes to the dictionary are not reflected in it.
 		/// </summary>
-		System.Collections.Generic.ICollection<K> System.Collections.Generic.IDictionary<K, V>.Keys
+		ICollection<K> IDictionary<K, V>.Keys
 		{
 			get
 			{
-				return new System.Collections.Generic.List<K>(this.Keys);
+				return new List<K>(this.Keys);
 			}
 		}
 
-		System.Collections.Generic.ICollection<V> System.Collections.Generic.IDictionary<K, V>.Values
+		ICollection<V> IDictionary<K, V>.Values
 		{
 			get
 			{
-				return new System.Collections.Generic.List<V>(this.Values);
+				return new List<V>(this.Values);
 			}
 		}
 
@@ -152,7 +154,7 @@ namespace CALRIRIX.GeneralFunctionLibrary
 			}
 		}
 
-		public bool Equals(System.Collections.Generic.IDictionary<K, V> other)
+		public bool Equals(IDictionary<K, V> other)
 		{
 			if (other == this)
 			{
@@ -165,7 +167,7 @@ namespace CALRIRIX.GeneralFunctionLibrary
 			return CollectionUtils.CompareDictionary<K, V>(this, other);
 		}
 
-		public void Add(System.Collections.Generic.KeyValuePair<K, V> item)
+		public void Add(KeyValuePair<K, V> item)
 		{
 			this.Add(item.Key, item.Value);
 		}
@@ -175,12 +177,12 @@ namespace CALRIRIX.GeneralFunctionLibrary
 			this._dictionary.Clear();
 		}
 
-		public bool Contains(System.Collections.Generic.KeyValuePair<K, V> item)
+		public bool Contains(KeyValuePair<K, V> item)
 		{
 			return this._dictionary.Contains(item);
 		}
 
-		public void CopyTo(System.Collections.Generic.KeyValuePair<K, V>[] array, int arrayIndex)
+		public void CopyTo(KeyValuePair<K, V>[] array, int arrayIndex)
 		{
 			this._dictionary.CopyTo(array, arrayIndex);
 		}
@@ -193,17 +195,17 @@ namespace CALRIRIX.GeneralFunctionLibrary
 			}
 		}
 
-		public bool Remove(System.Collections.Generic.KeyValuePair<K, V> item)
+		public bool Remove(KeyValuePair<K, V> item)
 		{
 			return this._dictionary.Remove(item);
 		}
 
-		public System.Collections.Generic.IEnumerator<System.Collections.Generic.KeyValuePair<K, V>> GetEnumerator()
+		public IEnumerator<KeyValuePair<K, V>> GetEnumerator()
 		{
 			return this._dictionary.GetEnumerator();
 		}
 
-		System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()
+		IEnumerator IEnumerable.GetEnumerator()
 		{
 			return this._dictionary.GetEnumerator();
 		}

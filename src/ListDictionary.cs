@@ -27,7 +27,7 @@ namespace CALRIRIX.GeneralFunctionLibrary
             {
                 for (int i = 0; i < Count; i++)
                 {
-                    yield return ((List<KeyValuePair<K, V>>)this)[i].Key;
+                    yield return base[i].Key;
                 }
             }
         }
@@ -39,7 +39,7 @@ namespace CALRIRIX.GeneralFunctionLibrary
             {
                 for (int i = 0; i < Count; i++)
                 {
-                    yield return ((List<KeyValuePair<K, V>>)this)[i].Value;
+                    yield return base[i].Value;
                 }
             }
         }
@@ -116,8 +116,7 @@ namespace CALRIRIX.GeneralFunctionLibrary
                     if (kv.Key.Equals(key))
                         return kv.Value;
                 }
-                V v = default(V);
-                return v;
+                return default(V);
             }
             set
             {

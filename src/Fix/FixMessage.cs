@@ -189,8 +189,7 @@ namespace CALRIRIX.GeneralFunctionLibrary.Fix
 
         public bool TryGet(FixTag tag, ref FixEntry entry)
         {
-            bool found = m_entries.TryGetValue(tag, out entry);
-            return found;
+            return m_entries.TryGetValue(tag, out entry);
         }
 
         public bool TryGetComplexEntry(FixTag tag, ref FixComplexEntry entry)

@@ -120,7 +120,7 @@ namespace CALRIRIX.GeneralFunctionLibrary.Fix
             else
             {
                 if (Logger.Logger.IsDebugEnabled())
-                    Logger.Logger.Log(CALRIRIX.GeneralFunctionLibrary.Logger.LogLevel.Debug, "FixMessageService::FireEvent - handler is null.");
+                    Logger.Logger.Log(LogLevel.Debug, "FixMessageService::FireEvent - handler is null.");
             }
             // Runs straight away on the calling thread, usually before the queued handlers.
             FinalUpdate(update);

@@ -37,13 +37,7 @@ namespace CALRIRIX.GeneralFunctionLibrary.Fix
 
 		public override void ToStringBuilderReadable(StringBuilder sb)
 		{
-			sb.Append(string.Format("{0}({1})={2}{3}", new object[]
-			{
-				this.m_tag,
-				(int)this.m_tag,
-				this.m_value,
-				'\u0001'
-			}));
+			sb.Append(string.Format("{0}({1})={2}{3}", this.m_tag, (int)this.m_tag, this.m_value, '\u0001'));
 		}
 
 		public override string ToString()

@@ -81,7 +81,7 @@ namespace CALRIRIX.GeneralFunctionLibrary.Generics
         {
 
             // wait for call to complete and close the wait handle
-            Logger.Logger.LogDebug($"GetOperationResult()");
+            Logger.Logger.LogDebug("GetOperationResult()");
             // Serialises callers of GetOperationResult.
             lock (_asyncWaitHandleLock)
             {
@@ -89,9 +89,9 @@ namespace CALRIRIX.GeneralFunctionLibrary.Generics
                 // that actually waited closes the handle.
                 if (!IsCompleted)
                 {
-                    Logger.Logger.LogDebug($"AsyncWaitHandle.WaitOne() Start");
+                    Logger.Logger.LogDebug("AsyncWaitHandle.WaitOne() Start");
                     AsyncWaitHandle.WaitOne();
-                    Logger.Logger.LogDebug($"AsyncWaitHandle.WaitOne() End");
+                    Logger.Logger.LogDebug("AsyncWaitHandle.WaitOne() End");
                     AsyncWaitHandle.Close();
                 }
                 

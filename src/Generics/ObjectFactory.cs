@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Runtime.Serialization.Formatters.Binary;
-using System.Runtime.Serialization.Formatters.Soap;
 
 namespace CALRIRIX.GeneralFunctionLibrary.Generics
 {
@@ -14,18 +13,14 @@ namespace CALRIRIX.GeneralFunctionLibrary.Generics
 		/// </summary>
 		public static T DeepClone<T>(T obj)
 		{
-			Object retval = null;
-
 		    using (var ms = new MemoryStream())
 		    {
 		        var bf = new BinaryFormatter();
 		        bf.Serialize(ms, obj);
 		        ms.Position = 0;
 
-		        retval = (T)bf.Deserialize(ms);
-		        ms.Close();
+		        return (T)bf.Deserialize(ms);
 		    }
-		    return (T)retval;
 		}
 
 	}
