@@ -1,22 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Data.Common;
-using System.Diagnostics.CodeAnalysis;
 using System.Drawing;
-using System.Runtime.CompilerServices;
-using System.Text;
-using System.Timers;
 using System.Transactions;
-using System.Xml.Serialization;
 using System.Data.SQLite;
-using System.Windows.Forms;
 
-using CALRIRIX.GeneralFunctionLibrary.ConfigDatabase;
 using CALRIRIX.GeneralFunctionLibrary.Logger;
 using CALRIRIX.GeneralFunctionLibrary.Layout;
-
-using Exception = System.Exception;
-using log4net.Filter;
 
 namespace CALRIRIX.GeneralFunctionLibrary.ConfigDatabase
 {
