@@ -184,14 +184,17 @@ namespace CALRIRIX.GeneralFunctionLibrary.ConfigDatabase
         /// </summary>
         public string ConfigDBGetOption(string nameSpace, string optionName)
         {
+            string cacheKey = CacheKey(nameSpace, optionName);
+
             //First try to get it from cache
             lock (_cache)
             {
                 // A cached null counts as a hit, so a missing option is looked up in the database
                 // only once until it is set or the cache is cleared.
-                if (_cache.ContainsKey(CacheKey(nameSpace, optionName)))
+                string cachedValue;
+                if (_cache.TryGetValue(cacheKey, out cachedValue))
                 {
-                    return _cache[CacheKey(nameSpace, optionName)];
+                    return cachedValue;
                 }
             }
 
@@ -211,8 +214,8 @@ namespace CALRIRIX.GeneralFunctionLibrary.ConfigDatabase
                         lock (_cache)
                         {
                             // A value set while this read ran is newer, so it is kept.
-                            if (!_cache.ContainsKey(CacheKey(nameSpace, optionName)))
-                                _cache[CacheKey(nameSpace, optionName)] = optionValue;
+                            if (!_cache.ContainsKey(cacheKey))
+                                _cache[cacheKey] = optionValue;
                         }
                         transaction.Complete();
                     }
